@@ -98,7 +98,7 @@ namespace TestsMgr
 
         private void GetPathToWrite()
         {
-            pathToWrite = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\TestsMgr";
+            pathToWrite = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TestsMgr");
             fullPath = System.IO.Path.Combine(pathToWrite, fileToWrite);
             try
             {

@@ -199,7 +199,7 @@ namespace TestsMgr
         private void GetPathToWrite()
         {
             _pathToWrite = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                @"Talvavan\Brew MP\TK");
+                "Talvavan", "Brew MP", "TK");
             _fullPath = System.IO.Path.Combine(_pathToWrite, _fileToWrite);
             try
             {
