@@ -25,9 +25,10 @@ namespace TestsetManagement.Core
             {
                 return Environment.GetEnvironmentVariable(name, EnvironmentVariableTarget.Machine);
             }
-            if (File.Exists(FilePath))
+            string filePath = FilePath;
+            if (File.Exists(filePath))
             {
-                foreach (string line in File.ReadAllLines(FilePath))
+                foreach (string line in File.ReadAllLines(filePath))
                 {
                     if (line.StartsWith(name + "="))
                     {
@@ -45,15 +46,16 @@ namespace TestsetManagement.Core
                 Environment.SetEnvironmentVariable(name, value, EnvironmentVariableTarget.Machine);
                 return;
             }
+            string filePath = FilePath;
             List<string> lines = new List<string>();
-            if (File.Exists(FilePath))
+            if (File.Exists(filePath))
             {
-                lines.AddRange(File.ReadAllLines(FilePath));
+                lines.AddRange(File.ReadAllLines(filePath));
             }
             lines.RemoveAll(line => line.StartsWith(name + "="));
             lines.Add(name + "=" + value);
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllLines(FilePath, lines);
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+            File.WriteAllLines(filePath, lines);
         }
     }
 }
