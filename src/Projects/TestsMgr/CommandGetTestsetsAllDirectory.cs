@@ -39,7 +39,7 @@ namespace TestsMgr
             }
         }
 
-        public override int Execute(List<string> unnamedParameters, Dictionary<string, string> namedParmaeters, List<string> flags)
+        public override int Execute(List<string> unnamedParameters, Dictionary<string, string> namedParameters, List<string> flags)
         {
             string repositoryDirectory = TestsetManager.RepositoryDirectory;
 

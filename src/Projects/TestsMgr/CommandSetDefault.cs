@@ -261,7 +261,7 @@ namespace TestsMgr
         }
         #endregion
 
-        public override int Execute(List<string> unnamedParameters, Dictionary<string, string> namedParmaeters, List<string> flags)
+        public override int Execute(List<string> unnamedParameters, Dictionary<string, string> namedParameters, List<string> flags)
         {
 
             #region Processing

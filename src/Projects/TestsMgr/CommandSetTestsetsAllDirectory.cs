@@ -45,7 +45,7 @@ namespace TestsMgr
             get { return System.Security.Principal.WindowsBuiltInRole.Administrator; }
         }
 
-        public override int Execute(List<string> unnamedParameters, Dictionary<string, string> namedParmaeters, List<string> flags)
+        public override int Execute(List<string> unnamedParameters, Dictionary<string, string> namedParameters, List<string> flags)
         {
             bool testsetOutput = false;
             if (unnamedParameters.Count == 3)
