@@ -76,13 +76,13 @@ namespace TestsMgr
             {
                 if (testsetOutput)
                 {
-                    fw.WriteOneLine(ex.Message.ToString());
+                    fw.WriteOneLine(ex.Message);
                     fw.WriteErrorCode(1);
                     fw.Close();
                 }
                 else
                 {
-                    Console.WriteLine(ex.Message.ToString());
+                    Console.WriteLine(ex.Message);
                 }
             }
             return 1;

@@ -71,16 +71,16 @@ namespace TestsMgr
             {
                 if (testsetOutput)
                 {
-                    fw.WriteOneLine(ex.Message.ToString());
+                    fw.WriteOneLine(ex.Message);
                 }
                 else
                 {
-                    Console.WriteLine(ex.Message.ToString());
+                    Console.WriteLine(ex.Message);
                 }
             }
             if (testsetOutput)
             {
-                fw.WriteOneLine("Did not find testset with ID " + testsetName.ToString());
+                fw.WriteOneLine("Did not find testset with ID " + testsetName);
                 fw.WriteErrorCode(1);
                 fw.Close();
             }

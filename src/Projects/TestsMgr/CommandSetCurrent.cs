@@ -101,11 +101,11 @@ namespace TestsMgr
             {
                 if (testsetOutput)
                 {
-                    fw.WriteOneLine(ex.Message.ToString());
+                    fw.WriteOneLine(ex.Message);
                 }
                 else
                 {
-                    Console.WriteLine(ex.Message.ToString());
+                    Console.WriteLine(ex.Message);
                 }
                 if (ex.InnerException != null)
                 {
